@@ -661,7 +661,7 @@ namespace Dratara.Reference
 						codesymbols[sym_size]=codewordFromSetA(data[i]);
 						sym_size++;
 						i++;
-						// This mirrors the shift in set B: a single lower-case character (96..126)
+						// This mirrors the shift in set B: a single lower-case character or DEL (96..127)
 						// is sent as SHIFT plus its set-B value.
 						if (lookahead_smallcaps(data,i) == 1)
 						{
@@ -851,14 +851,14 @@ namespace Dratara.Reference
 		}
 
 		/// <summary>
-		/// Counts consecutive bytes 96..126 from offset; these need set B.
+		/// Counts consecutive bytes 96..127 from offset; these need set B.
 		/// </summary>
 		private int lookahead_smallcaps(byte[] data, int offset)
 		{
 			int l = 0;
 			for(int i = 0; i < data.Length - offset; i++)
 			{
-				if((data[offset+i] < 96) || (data[offset+i] > 126))
+				if((data[offset+i] < 96) || (data[offset+i] > 127))
 					break;
 				l++;
 			}
