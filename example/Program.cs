@@ -9,9 +9,9 @@ namespace Example
 	/// <summary>
 	/// Draws one barcode at 300 dpi and writes barcode.png and barcode.svg into the current folder.
 	/// </summary>
-	class Program
+	public class Program
 	{
-		static int Main(string[] args)
+		public static int Main(string[] args)
 		{
 			if (args.Length < 2 || args.Length > 3)
 				return Usage();
