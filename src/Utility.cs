@@ -43,7 +43,7 @@ namespace Dratara.Reference
 		public static float EANFontSize = 10f;
 		public static float ModuleWidth = 0.33f;
 		public static float ModuleHeight = 15f;
-		public static float MarginX = 2f;
+		public static float MarginX = 4f;
 		public static float MarginY = 2f;
 		/// <summary>
 		/// Bar width reduction in millimetres, taken evenly from both edges of each bar.

@@ -120,6 +120,8 @@ namespace Dratara.Reference.Tests
 			Set("400638133393");
 			Assert.Equal("4006381333931", Read(Ean(Utility.ValidSymbologies.TYPE_EAN_13), BarcodeFormat.EAN_13).Text);
 			Assert.Equal(30, Svg().Descendants(SvgNs + "rect").Count());
+			// The leading digit sits in the left quiet zone, which MarginX must leave room for.
+			Assert.True(float.Parse(Svg().Descendants(SvgNs + "text").First().Attribute("x").Value, CultureInfo.InvariantCulture) >= 0);
 			foreach (string addon in new[] { "12", "90000" })
 			{
 				Set("4006381333930", addon);
@@ -226,7 +228,7 @@ namespace Dratara.Reference.Tests
 			Assert.Equal(new[] { "a<b&\"c\"" }, Texts());
 			// START_B begins with a 2-module bar at the left margin.
 			XElement bar = Svg().Descendants(SvgNs + "rect").First();
-			Assert.Equal("2.05", bar.Attribute("x").Value);
+			Assert.Equal("4.05", bar.Attribute("x").Value);
 			Assert.Equal("0.56", bar.Attribute("width").Value);
 			Utility.Reduction = 0;
 		}
