@@ -183,7 +183,8 @@ namespace Dratara.Reference
             {
                 // Add-on 5 (47 modules)
                 int bars = 0;
-                // The add-on starts after the 95-module main symbol and a 3-nominal-module gap.
+                // The add-on starts after the 95-module main symbol and a 3 mm gap (at the nominal
+                // 0.33 mm module, scaled with ModuleWidth).
                 offset_addonE5_X = Utility.MarginX + 95 * Utility.ModuleWidth + 3 * (Utility.ModuleWidth / 0.33f);
                 for (int i = 0; i < PATLEN_ADDON5; i++)
                 {
@@ -439,8 +440,7 @@ namespace Dratara.Reference
                 }
                 if (Utility.Addon.Length == 2) // Add-on 2
                 {
-                    // The 2-digit add-on is 20 modules wide and uses the same 3-nominal-module
-                    // gap.
+                    // The 2-digit add-on is 20 modules wide and uses the same scaled 3 mm gap.
                     width += 20 * Utility.ModuleWidth + 3 * (Utility.ModuleWidth / 0.33f);
                 }
             }
@@ -655,8 +655,9 @@ namespace Dratara.Reference
                 String single_number = "";
                 if (i == 0)
                 {
-                    // The first digit is moved 4.5 nominal modules to the left into the quiet
-                    // zone, then the position is restored for the second digit.
+                    // The first digit is moved 4.5 mm to the left (at the nominal 0.33 mm module,
+                    // scaled with ModuleWidth) into the quiet zone, then the position is restored
+                    // for the second digit.
                     KeyCode.X -= (float) (4.5 * (Utility.ModuleWidth / 0.33));
                     single_number += full[i].ToString();
                     g.DrawString(single_number, fontKeyCode, blackBrush, new PointF(KeyCode.X,
