@@ -239,7 +239,12 @@ namespace Dratara.Reference
 				float xstart=(pattern.Length * Utility.ModuleWidth + 2*Utility.MarginX-strsize.Width)/2;
 				dc.DrawString(s, f, blackBrush, new System.Drawing.PointF(xstart,Utility.MarginY+Utility.ModuleHeight));
 				Utility.VectorText(s, xstart, Utility.MarginY+Utility.ModuleHeight, Utility.HumanReadableFont, txtspace);
+				f.Dispose();
 			}
+			dc.Dispose();
+			blackPen.Dispose();
+			whiteBrush.Dispose();
+			blackBrush.Dispose();
 			// Called after all drawing is done, on the finished bitmap, just before the vector
 			// footer closes the output.
 			Utility.MakeEval(bm);
@@ -583,6 +588,7 @@ namespace Dratara.Reference
 					codesymbols[sym_size]=FNC1;
 					sym_size++;
 					i++;
+					continue;
 				}    
 				if (mode == CODE_B)
 				{

@@ -97,9 +97,9 @@ namespace Dratara.Reference
             if (ndata.Length != 13) return null;
 
             // Add checksum
-            int checksum = _checksum_ean13(ndata);
-            // -1 means the wrong length or a non-digit character, for example an ISBN-10 ending in
-            // 'X'.
+            int checksum = _checksum_ean13(ndata.Substring(0, 12));
+            // -1 means a non-digit among the first 12 characters. The last one, the old check
+            // digit, is replaced, so an ISBN-10 ending in 'X' is accepted.
             if (checksum == -1) return null;
             string full = ndata.Substring(0, 12);
             // Adding 48 turns the 0..9 check value into the character '0'..'9'.
@@ -234,6 +234,7 @@ namespace Dratara.Reference
                         j++;
                     }
                 }
+                font_addon_5.Dispose();
             }
 
             // Draw text
@@ -250,6 +251,10 @@ namespace Dratara.Reference
             
             isbntext(g, isbn, fontSize, height_text);
 
+            g.Dispose();
+            p.Dispose();
+            whiteBrush.Dispose();
+            blackBrush.Dispose();
             Utility.VectorFooter();
 
             return ean13bitmap;
@@ -392,8 +397,13 @@ namespace Dratara.Reference
                     if (i == 3)
                         KeyCode.X += (float) (4.5 * Utility.ModuleWidth);
                 }
+                fontKeyCode.Dispose();
             }
 
+            g.Dispose();
+            p.Dispose();
+            whiteBrush.Dispose();
+            blackBrush.Dispose();
             Utility.VectorFooter();
 
             return ean8bitmap;
@@ -534,6 +544,7 @@ namespace Dratara.Reference
                         j++;
                     }
                 }
+                fontaddon.Dispose();
             }
 
             // Draw text
@@ -547,6 +558,10 @@ namespace Dratara.Reference
                 ean13text(g, full, fontSize, height_text, offsetChevron);
             }
 
+            g.Dispose();
+            p.Dispose();
+            whiteBrush.Dispose();
+            blackBrush.Dispose();
             Utility.VectorFooter();
 
             return ean13bitmap;
@@ -588,6 +603,8 @@ namespace Dratara.Reference
             Utility.VectorText(ISBN, Utility.MarginX,
                        Utility.MarginY - 2 * (height_text / 3),
                        Utility.HumanReadableFont, 2 * (height_text / 3));
+            ISBNlabel.Dispose();
+            blackBrush.Dispose();
         }
 
         /// <summary>
@@ -712,6 +729,8 @@ namespace Dratara.Reference
                     Utility.MarginY + Utility.ModuleHeight + Utility.ModuleWidth,
                     Utility.HumanReadableFont, height_text);
             }
+            fontKeyCode.Dispose();
+            blackBrush.Dispose();
         } // End of ean13text() method
 
         #endregion // Reference implementation

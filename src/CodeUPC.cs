@@ -262,11 +262,14 @@ namespace Dratara.Reference
 						if (i == 6)
 							textLoc.X += 7 * Utility.ModuleWidth;
 					}
+					textFont.Dispose();
 				}
 
 				#endregion
 				//========================================== Human Readable
 
+				g.Dispose();
+				fBrush.Dispose();
 				Utility.MakeEval(image);
 				Utility.VectorFooter();
 
@@ -475,11 +478,14 @@ namespace Dratara.Reference
 								textLoc.X += 12.0f * Utility.ModuleWidth;
 						}
 					}
+					textFont.Dispose();
 				}
 
 				#endregion
 				//========================================== Human Readable
 
+				g.Dispose();
+				fBrush.Dispose();
 				Utility.MakeEval(image);
 				Utility.VectorFooter();
 

@@ -69,6 +69,9 @@ namespace Dratara.Reference.Tests
 			Result result = Read(new Code128().Code128_createCode(Dpi), BarcodeFormat.CODE_128);
 			Assert.Equal("Hello\rWorld 12345678 ab\t\nCD\x7fx", result.Text);
 			Assert.Equal(new[] { "HelloWorld 12345678 abCDx" }, Texts());
+			// A FNC1 as the last byte ends the data.
+			Set("AB~134");
+			Assert.Equal("AB", Read(new Code128().Code128_createCode(Dpi), BarcodeFormat.CODE_128).Text);
 		}
 
 		[Fact]
@@ -155,8 +158,9 @@ namespace Dratara.Reference.Tests
 			Assert.Equal("9780306406157", result.Text);
 			Assert.Equal("51299", Addon(result));
 			Assert.Contains("ISBN 0-306-40615-2", Texts());
+			// The ISBN-10 check character, X included, is replaced by the EAN-13 check digit.
 			Set("0-8044-2957-X");
-			Assert.Null(Ean(Utility.ValidSymbologies.TYPE_ISBN_10));
+			Assert.Equal("9780804429573", Read(Ean(Utility.ValidSymbologies.TYPE_ISBN_10), BarcodeFormat.EAN_13).Text);
 		}
 
 		[Fact]
