@@ -849,7 +849,7 @@ namespace Dratara.Reference
 			int l = 0;
 			for(int i = 0; i < data.Length - offset; i++)
 			{
-				if((data[offset+i] < 0) || (data[offset+i] > 31))
+				if((data[offset+i] < NUL) || (data[offset+i] > US))
 					break;
 				l++;
 			}
@@ -864,7 +864,7 @@ namespace Dratara.Reference
 			int l = 0;
 			for(int i = 0; i < data.Length - offset; i++)
 			{
-				if((data[offset+i] < 96) || (data[offset+i] > 127))
+				if((data[offset+i] < 96) || (data[offset+i] > DEL))
 					break;
 				l++;
 			}

@@ -127,11 +127,11 @@ namespace Dratara.Reference
             float height_text = fontSize * pointsToMM;
 
             // Get size of bitmap (in mm)
-            float width = 95 * Utility.ModuleWidth + 2 * Utility.MarginX;
+            float width = PATLEN_EAN13 * Utility.ModuleWidth + 2 * Utility.MarginX;
             if (binary_addon != null)
             {
                 // Add-on 5
-                width += 47 * Utility.ModuleWidth + 3 * (Utility.ModuleWidth / 0.33f);
+                width += PATLEN_ADDON5 * Utility.ModuleWidth + 3 * (Utility.ModuleWidth / 0.33f);
             }
 
             // The text height is always reserved here, because ISBN codes always print their
@@ -185,7 +185,7 @@ namespace Dratara.Reference
                 int bars = 0;
                 // The add-on starts after the 95-module main symbol and a 3 mm gap (at the nominal
                 // 0.33 mm module, scaled with ModuleWidth).
-                offset_addonE5_X = Utility.MarginX + 95 * Utility.ModuleWidth + 3 * (Utility.ModuleWidth / 0.33f);
+                offset_addonE5_X = Utility.MarginX + PATLEN_EAN13 * Utility.ModuleWidth + 3 * (Utility.ModuleWidth / 0.33f);
                 for (int i = 0; i < PATLEN_ADDON5; i++)
                 {
                     // lookahead_bars returns the length of the run of '1's starting at i. Jumping
@@ -289,7 +289,7 @@ namespace Dratara.Reference
             float height_text = Utility.HumanReadable ? fontSize * pointsToMM : 0.0f;
 
             // Get size of bitmap (in mm)
-            float width = 67 * Utility.ModuleWidth + 2 * Utility.MarginX;
+            float width = PATLEN_EAN8 * Utility.ModuleWidth + 2 * Utility.MarginX;
             float height = Utility.ModuleHeight + 2 * Utility.MarginY + height_text;
 
             // SVG: reset and set width and height
@@ -441,17 +441,17 @@ namespace Dratara.Reference
             float height_text = Utility.HumanReadable ? fontSize * pointsToMM : 0.0f;
 
             // Get size of bitmap (in mm)
-            float width = 95 * Utility.ModuleWidth + 2 * Utility.MarginX;
+            float width = PATLEN_EAN13 * Utility.ModuleWidth + 2 * Utility.MarginX;
             if (binary_addon != null)
             {
                 if (Utility.Addon.Length == 5) // Add-on 5
                 {
-                    width += 47 * Utility.ModuleWidth + 3 * (Utility.ModuleWidth / 0.33f);
+                    width += PATLEN_ADDON5 * Utility.ModuleWidth + 3 * (Utility.ModuleWidth / 0.33f);
                 }
                 if (Utility.Addon.Length == 2) // Add-on 2
                 {
                     // The 2-digit add-on is 20 modules wide and uses the same scaled 3 mm gap.
-                    width += 20 * Utility.ModuleWidth + 3 * (Utility.ModuleWidth / 0.33f);
+                    width += PATLEN_ADDON2 * Utility.ModuleWidth + 3 * (Utility.ModuleWidth / 0.33f);
                 }
             }
 
@@ -497,7 +497,7 @@ namespace Dratara.Reference
                 // Add-on 5 (47 modules) or add-on 2 (20 modules)
                 float offset_addon_X = 0;
                 int bars = 0;
-                offset_addon_X = Utility.MarginX + 95 * Utility.ModuleWidth + 3 * (Utility.ModuleWidth / 0.33f);
+                offset_addon_X = Utility.MarginX + PATLEN_EAN13 * Utility.ModuleWidth + 3 * (Utility.ModuleWidth / 0.33f);
 
                 // The add-on length decides how many pattern modules are scanned: 47 or 20.
                 int addOn = Utility.Addon.Length == 5 ? PATLEN_ADDON5 : PATLEN_ADDON2;
@@ -715,10 +715,10 @@ namespace Dratara.Reference
                         KeyCode.X += 5 * Utility.ModuleWidth;
                         break;
                     case 2:
-                        KeyCode.X += 5 * Utility.ModuleWidth + 20 * Utility.ModuleWidth + 3 * (Utility.ModuleWidth / 0.33f);
+                        KeyCode.X += 5 * Utility.ModuleWidth + PATLEN_ADDON2 * Utility.ModuleWidth + 3 * (Utility.ModuleWidth / 0.33f);
                         break;
                     case 5:
-                        KeyCode.X += 5 * Utility.ModuleWidth + 47 * Utility.ModuleWidth + 3 * (Utility.ModuleWidth / 0.33f);
+                        KeyCode.X += 5 * Utility.ModuleWidth + PATLEN_ADDON5 * Utility.ModuleWidth + 3 * (Utility.ModuleWidth / 0.33f);
                         break;
                 }
  
