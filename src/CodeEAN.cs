@@ -155,7 +155,7 @@ namespace Dratara.Reference
             ean13bitmap.SetResolution(resolution, resolution);
 
             // Fill bitmap with background color
-            Graphics g = Graphics.FromImage((Image) ean13bitmap);
+            Graphics g = Graphics.FromImage(ean13bitmap);
             g.PageUnit = GraphicsUnit.Millimeter;
             // This rectangle is given in pixel counts but drawn in millimetre units. It is
             // therefore far larger than the image, which ensures the whole bitmap is covered.
@@ -306,7 +306,7 @@ namespace Dratara.Reference
             ean8bitmap.SetResolution(resolution, resolution);
 
             // Fill bitmap with background color
-            Graphics g = Graphics.FromImage((Image)ean8bitmap);
+            Graphics g = Graphics.FromImage(ean8bitmap);
             g.PageUnit = GraphicsUnit.Millimeter;
             g.FillRectangle(new SolidBrush(Color.White), new Rectangle(0, 0, (int) width, (int) height));
 
@@ -471,7 +471,7 @@ namespace Dratara.Reference
             ean13bitmap.SetResolution(resolution, resolution);
 
             // Fill bitmap with background color
-            Graphics g = Graphics.FromImage((Image) ean13bitmap);
+            Graphics g = Graphics.FromImage(ean13bitmap);
             g.PageUnit = GraphicsUnit.Millimeter;
             g.FillRectangle(new SolidBrush(Color.White), new Rectangle(0, 0, (int) width, (int)height));
 

@@ -233,7 +233,7 @@ namespace Dratara.Reference
 					for (i = 0; i < 8; i++) 
 					{
 						string letra = "";
-						letra += ((char)datar[i]).ToString();
+						letra += datar[i].ToString();
 
 						g.DrawString(letra, textFont, fBrush,
 							new PointF(textLoc.X, Utility.MarginY + Utility.ModuleHeight + 2.0f * Utility.ModuleWidth));
@@ -429,7 +429,7 @@ namespace Dratara.Reference
 						{
 							textLoc.X -= 4.5f * (Utility.ModuleWidth / 0.33f);
 
-							letra += ((char)datar[i]).ToString();
+							letra += datar[i].ToString();
 
 							g.DrawString(letra, textFont, fBrush,
 								new PointF(textLoc.X, Utility.MarginY + Utility.ModuleHeight + 2.0f * Utility.ModuleWidth));
@@ -450,7 +450,7 @@ namespace Dratara.Reference
 						}
 						else 
 						{
-							letra += ((char)datar[i]).ToString();
+							letra += datar[i].ToString();
 
 							g.DrawString(letra, textFont, fBrush, 
 								new PointF(textLoc.X, Utility.MarginY + Utility.ModuleHeight + 2.0f * Utility.ModuleWidth));
@@ -547,7 +547,7 @@ namespace Dratara.Reference
 			{
         		// Subtracting 48 turns the ASCII digit into 0–9. This relies on the checksum
         		// having already rejected non-digits before the pattern is built.
-        		int t = (int) data[i] - 48;
+        		int t = data[i] - 48;
         		for (j = 0; j < 4; j++) 
 				{
 					for (m = upc_a[t, j], k = 0; k < m; k++) 
@@ -603,7 +603,7 @@ namespace Dratara.Reference
 
 			// Only number systems 0 and 1 are accepted; anything else returns null and no image is
 			// made.
-			int system = (int) data[0] - 48;
+			int system = data[0] - 48;
 
 			if (system != 0 && system != 1) 
 			{
@@ -615,11 +615,11 @@ namespace Dratara.Reference
 			pattern[(2)] = '1';
 			sum = 3;
 
-			int checkdigit = (int) data[7] - 48;
+			int checkdigit = data[7] - 48;
 
 			for (i = 0; i < 6; i++) 
 			{
-				int t = (int) data[i + 1] - 48;
+				int t = data[i + 1] - 48;
 				// The check digit selects a parity row, so the check digit is carried by the bar
 				// widths rather than by a seventh symbol. Number system 1 swaps the two width
 				// tables.
@@ -693,7 +693,7 @@ namespace Dratara.Reference
 
 			// The last data digit chooses how the six UPC-E digits expand into an 11-digit UPC-A
 			// number. The UPC-E check digit is the UPC-A check digit of that expansion.
-			int model = (int) dch[6] - 48;
+			int model = dch[6] - 48;
 			switch (model) 
 			{
 				case 0: 
@@ -826,7 +826,7 @@ namespace Dratara.Reference
 
 			for (i = 0; i < 11; i++) 
 			{
-				int t = (int) data[i] - 48;
+				int t = data[i] - 48;
 				// Zero-based even positions weigh 3. Example: 03600029145 gives (0+6+0+2+1+5)×3 +
 				// (3+0+0+9+4) = 42 + 16 = 58, so mod is 8 and the check digit is 2.
 				if ((i & 1) != 1) 
