@@ -83,8 +83,7 @@ namespace Dratara.Reference
         private Bitmap CreateISBN10(String isbn, String addon, float resolution)
         {
             // Convert ISBN-10 to ISBN-13 and handle as ISBN-13
-            String dataToEncode = isbn;
-            dataToEncode = dataToEncode.Insert(0, "978-");
+            String dataToEncode = isbn.Insert(0, "978-");
             return CreateISBN13(isbn, dataToEncode, addon, resolution);
         }
 
@@ -101,9 +100,8 @@ namespace Dratara.Reference
             // -1 means a non-digit among the first 12 characters. The last one, the old check
             // digit, is replaced, so an ISBN-10 ending in 'X' is accepted.
             if (checksum == -1) return null;
-            string full = ndata.Substring(0, 12);
             // Adding 48 turns the 0..9 check value into the character '0'..'9'.
-            full += ((char) (checksum + 48)).ToString();
+            string full = ndata.Substring(0, 12) + ((char) (checksum + 48)).ToString();
 
             // Find bit pattern
             char[] binary_pattern = _bitpattern_ean13(full);
@@ -220,8 +218,7 @@ namespace Dratara.Reference
                     // stride of 9. Text is drawn one module earlier.
                     if (i == 3 || i == 12 || i == 21 || i == 30 || i == 39)
                     {
-                        String single_number = "";
-                        single_number += addon[j].ToString();
+                        String single_number = addon[j].ToString();
 
                         g.DrawString(single_number, font_addon_5, blackBrush,
                             new PointF(offset_addonE5_X + (i - 1) * Utility.ModuleWidth,
@@ -274,8 +271,7 @@ namespace Dratara.Reference
             
             // Example: "1234567" has weighted sum 60, which gives check digit 0, so the code
             // becomes "12345670".
-            string full = data.Substring(0, 7);
-            full += ((char) (checksum + 48)).ToString();
+            string full = data.Substring(0, 7) + ((char) (checksum + 48)).ToString();
 
             // Find bit pattern
             var binary_pattern = _bitpattern_ean8(full);
@@ -381,8 +377,7 @@ namespace Dratara.Reference
                 
                 for (int i = 0; i < 8; i++)
                 {
-                    String single_number = "";
-                    single_number += full[i].ToString();
+                    String single_number = full[i].ToString();
                     g.DrawString(single_number, fontKeyCode, blackBrush,
                         new PointF(KeyCode.X,
                             Utility.MarginY + Utility.ModuleHeight + 2 * Utility.ModuleWidth));
@@ -420,8 +415,7 @@ namespace Dratara.Reference
             // Validate data
             if (checksum == -1) return null;
 
-            string full = data.Substring(0, 12);
-            full += ((char)(checksum + 48)).ToString();
+            string full = data.Substring(0, 12) + ((char)(checksum + 48)).ToString();
 
             // Find bit pattern
             var binary_pattern = _bitpattern_ean13(full);
@@ -495,9 +489,8 @@ namespace Dratara.Reference
             if (binary_addon != null)
             {
                 // Add-on 5 (47 modules) or add-on 2 (20 modules)
-                float offset_addon_X = 0;
+                float offset_addon_X = Utility.MarginX + PATLEN_EAN13 * Utility.ModuleWidth + 3 * (Utility.ModuleWidth / 0.33f);
                 int bars = 0;
-                offset_addon_X = Utility.MarginX + PATLEN_EAN13 * Utility.ModuleWidth + 3 * (Utility.ModuleWidth / 0.33f);
 
                 // The add-on length decides how many pattern modules are scanned: 47 or 20.
                 int addOn = Utility.Addon.Length == 5 ? PATLEN_ADDON5 : PATLEN_ADDON2;
@@ -530,8 +523,7 @@ namespace Dratara.Reference
                 {
                     if (i == 3 || i == 12 || i == 21 || i == 30 || i == 39)
                     {
-                        String single_number = "";
-                        single_number += addon[j].ToString();
+                        String single_number = addon[j].ToString();
 
                         g.DrawString(single_number, fontaddon, blackBrush,
                             new PointF(offset_addon_X + (i - 1) * Utility.ModuleWidth,
@@ -573,8 +565,7 @@ namespace Dratara.Reference
         /// </summary>
         private void isbntext(Graphics g, String data, float fontSize, float height_text)
         {
-            String ISBN = "ISBN ";
-            ISBN += data;
+            String ISBN = "ISBN " + data;
             Font ISBNlabel = new Font(Utility.HumanReadableFont, fontSize*2/3);
             SolidBrush blackBrush = new SolidBrush(Color.Black);
 
@@ -584,8 +575,7 @@ namespace Dratara.Reference
                 // control the spacing.
                 for (int i = 0; i < ISBN.Length; i++)
                 {
-                    String single_letterISBN = "";
-                    single_letterISBN += ISBN[i].ToString();
+                    String single_letterISBN = ISBN[i].ToString();
                     g.DrawString(single_letterISBN, ISBNlabel, blackBrush,
                          new PointF(Utility.MarginX + Utility.ModuleWidth * 4.2f * i,
                              Utility.MarginY + Utility.ModuleWidth - 2 * (height_text / 3)));
@@ -669,14 +659,13 @@ namespace Dratara.Reference
        
             for (int i = 0; i < 13; i++)
             {
-                String single_number = "";
+                String single_number = full[i].ToString();
                 if (i == 0)
                 {
                     // The first digit is moved 4.5 mm to the left (at the nominal 0.33 mm module,
                     // scaled with ModuleWidth) into the quiet zone, then the position is restored
                     // for the second digit.
                     KeyCode.X -= (float) (4.5 * (Utility.ModuleWidth / 0.33));
-                    single_number += full[i].ToString();
                     g.DrawString(single_number, fontKeyCode, blackBrush, new PointF(KeyCode.X,
                         Utility.MarginY + Utility.ModuleHeight + 2 * Utility.ModuleWidth));
 
@@ -688,7 +677,6 @@ namespace Dratara.Reference
                 }
                 else
                 {
-                    single_number += full[i].ToString();
                     g.DrawString(single_number, fontKeyCode, blackBrush,
                         new PointF(KeyCode.X,
                             Utility.MarginY + Utility.ModuleHeight + 2 * Utility.ModuleWidth));

@@ -88,8 +88,7 @@ namespace Dratara.Reference
 
 			if (checkdigit != -1) 
 			{
-				string datar = data;
-				datar += ((char)(checkdigit + 48)).ToString();
+				string datar = data + ((char)(checkdigit + 48)).ToString();
 				char[] bits = _bitpattern_upce(datar);
 
 				if (bits == null) 
@@ -232,8 +231,7 @@ namespace Dratara.Reference
 					// computed check digit.
 					for (i = 0; i < 8; i++) 
 					{
-						string letra = "";
-						letra += datar[i].ToString();
+						string letra = datar[i].ToString();
 
 						g.DrawString(letra, textFont, fBrush,
 							new PointF(textLoc.X, Utility.MarginY + Utility.ModuleHeight + 2.0f * Utility.ModuleWidth));
@@ -294,8 +292,7 @@ namespace Dratara.Reference
 
 			if (checkdigit != -1) 
 			{
-				string datar = data;
-				datar += ((char)(checkdigit + 48)).ToString();
+				string datar = data + ((char)(checkdigit + 48)).ToString();
 				char[] bits = _bitpattern_upca(datar);
 				if (bits == null) 
 				{
@@ -423,13 +420,11 @@ namespace Dratara.Reference
 					// afterwards.
 					for (i = 0; i < 12; i++) 
 					{
-						string letra = "";
+						string letra = datar[i].ToString();
 
 						if (i == 0)
 						{
 							textLoc.X -= 4.5f * (Utility.ModuleWidth / 0.33f);
-
-							letra += datar[i].ToString();
 
 							g.DrawString(letra, textFont, fBrush,
 								new PointF(textLoc.X, Utility.MarginY + Utility.ModuleHeight + 2.0f * Utility.ModuleWidth));
@@ -450,8 +445,6 @@ namespace Dratara.Reference
 						}
 						else 
 						{
-							letra += datar[i].ToString();
-
 							g.DrawString(letra, textFont, fBrush, 
 								new PointF(textLoc.X, Utility.MarginY + Utility.ModuleHeight + 2.0f * Utility.ModuleWidth));
 
@@ -795,8 +788,7 @@ namespace Dratara.Reference
 					break;
 			}
 
-			string stran = new string(itar);
-			return (_checksum_upca(stran));
+			return (_checksum_upca(new string(itar)));
 		}
 
 		#endregion
