@@ -633,10 +633,10 @@ namespace Dratara.Reference
 						numdigitsahead &= (~1);
 						for (int j = 0; j < numdigitsahead; j+= 2)
 						{
-							int symole=Convert.ToInt32(new String(new char[] {(char)data[i],(char)data[i+1]}), 10);
+							int pairvalue=Convert.ToInt32(new String(new char[] {(char)data[i],(char)data[i+1]}), 10);
 							// A pair value 0..99 plus 32 gives its set-B byte; for example, "12"
 							// becomes 44, which is row 12 of c128_bp.
-							codesymbols[sym_size]=(byte)(symole+32);
+							codesymbols[sym_size]=(byte)(pairvalue+32);
 							sym_size++;
 							i+=2;
 						}
@@ -702,8 +702,8 @@ namespace Dratara.Reference
 					// why even m gives '1' and odd m gives '0'.
 					for(int m = 0; m < 6; m++)
 					{
-						int flipped = c128_bp[pwidth_row,m+3];
-						for (int j = 0; j < flipped; j++)
+						int elementwidth = c128_bp[pwidth_row,m+3];
+						for (int j = 0; j < elementwidth; j++)
 						{
 							if ((m&1)==1)
 								bits[patternlen]='0';
@@ -717,8 +717,8 @@ namespace Dratara.Reference
 			// The stop has 7 elements, starting and ending with a bar, 13 modules in all.
 			for (i = 0; i < 7; i++)
 			{
-				int flipped = c128_stop[i];
-				for(int j = 0; j < flipped; j++)
+				int elementwidth = c128_stop[i];
+				for(int j = 0; j < elementwidth; j++)
 				{
 					if ((i&1)==1)
 						bits[patternlen]='0';
