@@ -358,41 +358,41 @@ namespace Dratara.Reference
             // Draw text
             if (Utility.HumanReadable)
             {
-                PointF KeyCode = new PointF(0, 0);
+                PointF textLoc = new PointF(0, 0);
                 // Font names are compared exactly. The "ocrb10" font gets its own offsets because
                 // of its wider glyphs.
                 if(Utility.HumanReadableFont == "ocrb10")
                 {
                     // Bigger visual font
-                    KeyCode.X = Utility.MarginX + 2 * Utility.ModuleWidth;
-                    KeyCode.Y = Utility.MarginY - (Utility.ModuleWidth) * 1;
+                    textLoc.X = Utility.MarginX + 2 * Utility.ModuleWidth;
+                    textLoc.Y = Utility.MarginY - (Utility.ModuleWidth) * 1;
                 }
                 else
                 {
-                    KeyCode.X = Utility.MarginX + 3 * Utility.ModuleWidth;
-                    KeyCode.Y = Utility.MarginY - (Utility.ModuleWidth / 2);
+                    textLoc.X = Utility.MarginX + 3 * Utility.ModuleWidth;
+                    textLoc.Y = Utility.MarginY - (Utility.ModuleWidth / 2);
                 }
 
-                Font fontKeyCode = new Font(Utility.HumanReadableFont, fontSize);
+                Font textFont = new Font(Utility.HumanReadableFont, fontSize);
                 
                 for (int i = 0; i < 8; i++)
                 {
                     String single_number = full[i].ToString();
-                    g.DrawString(single_number, fontKeyCode, blackBrush,
-                        new PointF(KeyCode.X,
+                    g.DrawString(single_number, textFont, blackBrush,
+                        new PointF(textLoc.X,
                             Utility.MarginY + Utility.ModuleHeight + 2 * Utility.ModuleWidth));
 
-                    Utility.VectorText(single_number, KeyCode.X + Utility.ModuleWidth,
+                    Utility.VectorText(single_number, textLoc.X + Utility.ModuleWidth,
                         Utility.MarginY + Utility.ModuleHeight + Utility.ModuleWidth,
                         Utility.HumanReadableFont, height_text);
 
                     // There are 7 modules per digit, but 6.8 is used as the text step. After the
                     // fourth digit an extra 4.5 modules skip the centre guard.
-                    KeyCode.X += (float) (6.8 * Utility.ModuleWidth);
+                    textLoc.X += (float) (6.8 * Utility.ModuleWidth);
                     if (i == 3)
-                        KeyCode.X += (float) (4.5 * Utility.ModuleWidth);
+                        textLoc.X += (float) (4.5 * Utility.ModuleWidth);
                 }
-                fontKeyCode.Dispose();
+                textFont.Dispose();
             }
 
             g.Dispose();
@@ -493,9 +493,9 @@ namespace Dratara.Reference
                 int bars = 0;
 
                 // The add-on length decides how many pattern modules are scanned: 47 or 20.
-                int addOn = Utility.Addon.Length == 5 ? PATLEN_ADDON5 : PATLEN_ADDON2;
+                int addonModules = Utility.Addon.Length == 5 ? PATLEN_ADDON5 : PATLEN_ADDON2;
 
-                for (int i = 0; i < addOn; i++)
+                for (int i = 0; i < addonModules; i++)
                 {
                     bars = lookahead_bars(binary_addon, i);
                     if (bars > 0)
@@ -519,7 +519,7 @@ namespace Dratara.Reference
                 Font fontaddon = new Font(Utility.HumanReadableFont, fontSize);
                 // With 20 modules only positions 3 and 12 fall inside the loop, so exactly two
                 // digits are printed.
-                for (int i = 0; i < addOn; i++)
+                for (int i = 0; i < addonModules; i++)
                 {
                     if (i == 3 || i == 12 || i == 21 || i == 30 || i == 39)
                     {
@@ -641,20 +641,20 @@ namespace Dratara.Reference
         /// </summary>
         private void ean13text(Graphics g, String full, float fontSize, float height_text, int offsetChevron)
         {
-            PointF KeyCode = new PointF(0, 0);
+            PointF textLoc = new PointF(0, 0);
             if (Utility.HumanReadableFont == "ocrb10")
             {
                 // Bigger visual font
-                KeyCode.X = Utility.MarginX + 3 * Utility.ModuleWidth;
-                KeyCode.Y = Utility.MarginY - (Utility.ModuleWidth) * 1;
+                textLoc.X = Utility.MarginX + 3 * Utility.ModuleWidth;
+                textLoc.Y = Utility.MarginY - (Utility.ModuleWidth) * 1;
             }
             else
             {
-                KeyCode.X = Utility.MarginX + 4 * Utility.ModuleWidth;
-                KeyCode.Y = Utility.MarginY - (Utility.ModuleWidth / 2);
+                textLoc.X = Utility.MarginX + 4 * Utility.ModuleWidth;
+                textLoc.Y = Utility.MarginY - (Utility.ModuleWidth / 2);
             }
 
-            Font fontKeyCode = new Font(Utility.HumanReadableFont, fontSize);
+            Font textFont = new Font(Utility.HumanReadableFont, fontSize);
             SolidBrush blackBrush = new SolidBrush(Color.Black);
        
             for (int i = 0; i < 13; i++)
@@ -665,31 +665,31 @@ namespace Dratara.Reference
                     // The first digit is moved 4.5 mm to the left (at the nominal 0.33 mm module,
                     // scaled with ModuleWidth) into the quiet zone, then the position is restored
                     // for the second digit.
-                    KeyCode.X -= (float) (4.5 * (Utility.ModuleWidth / 0.33));
-                    g.DrawString(single_number, fontKeyCode, blackBrush, new PointF(KeyCode.X,
+                    textLoc.X -= (float) (4.5 * (Utility.ModuleWidth / 0.33));
+                    g.DrawString(single_number, textFont, blackBrush, new PointF(textLoc.X,
                         Utility.MarginY + Utility.ModuleHeight + 2 * Utility.ModuleWidth));
 
-                    Utility.VectorText(single_number, KeyCode.X + Utility.ModuleWidth,
+                    Utility.VectorText(single_number, textLoc.X + Utility.ModuleWidth,
                         Utility.MarginY + Utility.ModuleHeight + Utility.ModuleWidth,
                         Utility.HumanReadableFont, height_text);
 
-                    KeyCode.X += (float) (4.5 * (Utility.ModuleWidth / 0.33));
+                    textLoc.X += (float) (4.5 * (Utility.ModuleWidth / 0.33));
                 }
                 else
                 {
-                    g.DrawString(single_number, fontKeyCode, blackBrush,
-                        new PointF(KeyCode.X,
+                    g.DrawString(single_number, textFont, blackBrush,
+                        new PointF(textLoc.X,
                             Utility.MarginY + Utility.ModuleHeight + 2 * Utility.ModuleWidth));
 
-                    Utility.VectorText(single_number, KeyCode.X + Utility.ModuleWidth,
+                    Utility.VectorText(single_number, textLoc.X + Utility.ModuleWidth,
                         Utility.MarginY + Utility.ModuleHeight + Utility.ModuleWidth,
                         Utility.HumanReadableFont, height_text);                   
 
                     // After the seventh character (index 6) an extra 4.5 modules skip the centre
                     // guard.
-                    KeyCode.X += (float) (6.8 * Utility.ModuleWidth);
+                    textLoc.X += (float) (6.8 * Utility.ModuleWidth);
                     if(i == 6)
-                        KeyCode.X += (float) (4.5 * Utility.ModuleWidth);
+                        textLoc.X += (float) (4.5 * Utility.ModuleWidth);
                 }
             }
             if (Utility.Chevron)
@@ -700,24 +700,24 @@ namespace Dratara.Reference
                 switch (offsetChevron)
                 {
                     case 0:
-                        KeyCode.X += 5 * Utility.ModuleWidth;
+                        textLoc.X += 5 * Utility.ModuleWidth;
                         break;
                     case 2:
-                        KeyCode.X += 5 * Utility.ModuleWidth + PATLEN_ADDON2 * Utility.ModuleWidth + 3 * (Utility.ModuleWidth / 0.33f);
+                        textLoc.X += 5 * Utility.ModuleWidth + PATLEN_ADDON2 * Utility.ModuleWidth + 3 * (Utility.ModuleWidth / 0.33f);
                         break;
                     case 5:
-                        KeyCode.X += 5 * Utility.ModuleWidth + PATLEN_ADDON5 * Utility.ModuleWidth + 3 * (Utility.ModuleWidth / 0.33f);
+                        textLoc.X += 5 * Utility.ModuleWidth + PATLEN_ADDON5 * Utility.ModuleWidth + 3 * (Utility.ModuleWidth / 0.33f);
                         break;
                 }
  
-                g.DrawString(">", fontKeyCode, blackBrush, new PointF(KeyCode.X,
+                g.DrawString(">", textFont, blackBrush, new PointF(textLoc.X,
                    Utility.MarginY + Utility.ModuleHeight + 2 * Utility.ModuleWidth));
 
-                Utility.VectorText(">", KeyCode.X + Utility.ModuleWidth,
+                Utility.VectorText(">", textLoc.X + Utility.ModuleWidth,
                     Utility.MarginY + Utility.ModuleHeight + Utility.ModuleWidth,
                     Utility.HumanReadableFont, height_text);
             }
-            fontKeyCode.Dispose();
+            textFont.Dispose();
             blackBrush.Dispose();
         } // End of ean13text() method
 
@@ -948,7 +948,7 @@ namespace Dratara.Reference
             // 7 modules, giving 3 + 42 + 5 + 42 + 3 = 95.
             int[] pattern = new int[48];
 
-            int check_number = data[0] - 48;
+            int leading_digit = data[0] - 48;
             for (int i = 1; i < 13; i++)
             {
                 int number = (data[i] - 48);
@@ -956,7 +956,7 @@ namespace Dratara.Reference
 
                 if (i < 7)
                 {
-                    even_odd = ean_p[check_number, i-1];
+                    even_odd = ean_p[leading_digit, i-1];
                 }
                 else
                 {
@@ -1106,7 +1106,7 @@ namespace Dratara.Reference
         {
 
             if (data.Length != 7 && data.Length != 8) return -1;
-            int odd = 0;
+            int sum = 0;
 
             // Validate data
             for (int i = 0; i < data.Length; i++)
@@ -1117,17 +1117,17 @@ namespace Dratara.Reference
             // Calculate checksum over the first 7 digits
             for (int i = 6; i >= 0; i--)
             {
-                int stemp = (data[i] - 48);
+                int digit = (data[i] - 48);
                 // Even positions are weighted 3 and odd positions 1. Example: "1234567" gives 16 *
                 // 3 + 12 = 60, so the check digit is 0.
                 if ((i & 1) == 1)
-                    odd += stemp;
+                    sum += digit;
                 else
-                    odd += stemp * 3;
+                    sum += digit * 3;
             }
 
-            int odd_mod = odd % 10;
-            if (odd_mod != 0) return (10 - odd_mod);
+            int mod = sum % 10;
+            if (mod != 0) return (10 - mod);
 
             return 0;
         } // End of _checksum_ean8() method
@@ -1140,7 +1140,7 @@ namespace Dratara.Reference
         {
 
             if (data.Length != 12 && data.Length != 13) return -1;
-            int odd = 0;
+            int sum = 0;
 
             // Validate data
             for (int i = 0; i < data.Length; i++)
@@ -1151,17 +1151,17 @@ namespace Dratara.Reference
             // Calculate checksum over the first 12 digits
             for (int i = 11; i >= 0; i--)
             {
-                int stemp = (data[i] - 48);
+                int digit = (data[i] - 48);
                 // Odd positions are weighted 3 and even positions 1. Example: "012345678901" gives
                 // 20 + 26 * 3 = 98, so the check digit is 2.
                 if ((i & 1) == 1)
-                    odd += stemp * 3;
+                    sum += digit * 3;
                 else
-                    odd += stemp;
+                    sum += digit;
             }
 
-            int odd_mod = odd % 10;
-            if (odd_mod != 0) return (10 - odd_mod);
+            int mod = sum % 10;
+            if (mod != 0) return (10 - mod);
 
             return 0;
         } // End of _checksum_ean13() method
