@@ -88,8 +88,8 @@ namespace Dratara.Reference
 
 			if (checkdigit != -1) 
 			{
-				string datar = data + ((char)(checkdigit + 48)).ToString();
-				char[] bits = _bitpattern_upce(datar);
+				string full = data + ((char)(checkdigit + 48)).ToString();
+				char[] bits = _bitpattern_upce(full);
 
 				if (bits == null) 
 				{
@@ -100,12 +100,12 @@ namespace Dratara.Reference
 
 				// The font grows in proportion to the module width relative to 0.33 mm. For
 				// example, 0.66 mm doubles the font size.
-				float EANFontSize = Utility.EANFontSize * 
+				float fontSize = Utility.EANFontSize * 
 					(Utility.ModuleWidth / 0.33f);
 				// 0.35277778 mm is one point (1/72 inch), so a 10-point font reserves about 3.53
 				// mm for the digits.
 				float textHeight = Utility.HumanReadable ? 
-					0.35277778f * EANFontSize : 0;
+					0.35277778f * fontSize : 0;
 				float imgWidth, imgHeight;
 
 				// Sizes are in millimetres here; they go to the vector header before being
@@ -154,14 +154,14 @@ namespace Dratara.Reference
 				// Bars
 				/////////////////////////////////////////////
 
-				int ret = 0;
+				int bars = 0;
 
 				for (i = 0; i < PATLEN_UPCE; i++) 
 				{
             		// Returns the length of the run of '1' modules starting at i, so each bar is
             		// drawn as one rectangle instead of one per module.
-            		ret = lookahead_bars(bits, i);
-            		if (ret > 0) 
+            		bars = lookahead_bars(bits, i);
+            		if (bars > 0) 
 					{
 						//
 						// 2310.12 human-readable
@@ -173,7 +173,7 @@ namespace Dratara.Reference
 							{
 								var r = new RectangleF(Utility.MarginX + i * Utility.ModuleWidth,
 									Utility.MarginY + textHeight / 4f,
-									ret * Utility.ModuleWidth,
+									bars * Utility.ModuleWidth,
 									Utility.ModuleHeight + textHeight / 2f);
 
 								Utility.MakeBar(g, r, Utility.Reduction);
@@ -182,7 +182,7 @@ namespace Dratara.Reference
 							{
 								var r = new RectangleF(Utility.MarginX + i * Utility.ModuleWidth,
 									Utility.MarginY + textHeight / 4f,
-									ret * Utility.ModuleWidth, Utility.ModuleHeight);
+									bars * Utility.ModuleWidth, Utility.ModuleHeight);
 
 								Utility.MakeBar(g, r, Utility.Reduction);
 							}
@@ -191,14 +191,14 @@ namespace Dratara.Reference
 						{
 							var r = new RectangleF(Utility.MarginX + i * Utility.ModuleWidth,
 								Utility.MarginY + textHeight / 4f,
-								ret * Utility.ModuleWidth,
+								bars * Utility.ModuleWidth,
 								Utility.ModuleHeight);
 
 							Utility.MakeBar(g, r, Utility.Reduction);
 						}
 						// Skips the rest of the run just drawn; the loop's own increment supplies
 						// the final step.
-						i += ret - 1;
+						i += bars - 1;
 					}
 				}
 
@@ -225,13 +225,13 @@ namespace Dratara.Reference
 						textLoc.Y = Utility.MarginY - Utility.ModuleWidth / 2f;
 					}
 
-					Font textFont = new Font(Utility.HumanReadableFont, EANFontSize);
+					Font textFont = new Font(Utility.HumanReadableFont, fontSize);
 
 					// Eight characters are printed: the number system, six data digits and the
 					// computed check digit.
 					for (i = 0; i < 8; i++) 
 					{
-						string letra = datar[i].ToString();
+						string letra = full[i].ToString();
 
 						g.DrawString(letra, textFont, fBrush,
 							new PointF(textLoc.X, Utility.MarginY + Utility.ModuleHeight + 2.0f * Utility.ModuleWidth));
@@ -292,8 +292,8 @@ namespace Dratara.Reference
 
 			if (checkdigit != -1) 
 			{
-				string datar = data + ((char)(checkdigit + 48)).ToString();
-				char[] bits = _bitpattern_upca(datar);
+				string full = data + ((char)(checkdigit + 48)).ToString();
+				char[] bits = _bitpattern_upca(full);
 				if (bits == null) 
 				{
 					return null;
@@ -301,10 +301,10 @@ namespace Dratara.Reference
 				
 				#region Variables
 
-				float EANFontSize = Utility.EANFontSize *
+				float fontSize = Utility.EANFontSize *
 					(Utility.ModuleWidth / 0.33f);
 				float textHeight = Utility.HumanReadable ?
-				    0.35277778f * EANFontSize : 0;
+				    0.35277778f * fontSize : 0;
 
 				float imgWidth, imgHeight;
 
@@ -346,12 +346,12 @@ namespace Dratara.Reference
 				// Bars
 				/////////////////////////////////////////////
 
-				int ret = 0;
+				int bars = 0;
 
 				for (i = 0; i < PATLEN_UPCA; i++) 
 				{
-					ret = lookahead_bars(bits, i);
-					if (ret > 0) 
+					bars = lookahead_bars(bits, i);
+					if (bars > 0) 
 					{
 						// 2310.12 human-readable
 						if ((i < 10) || ((i > 44) && (i < 49)) || (i > 83)) 
@@ -360,7 +360,7 @@ namespace Dratara.Reference
 							{
 								var r = new RectangleF(Utility.MarginX + i * Utility.ModuleWidth,
 									Utility.MarginY + textHeight / 4f,
-									ret * Utility.ModuleWidth,
+									bars * Utility.ModuleWidth,
 									Utility.ModuleHeight + textHeight / 2f);
 
 								Utility.MakeBar(g, r, Utility.Reduction);
@@ -369,7 +369,7 @@ namespace Dratara.Reference
 							{
 								var r = new RectangleF(Utility.MarginX + i * Utility.ModuleWidth,
 									Utility.MarginY + textHeight / 4f,
-									ret * Utility.ModuleWidth,
+									bars * Utility.ModuleWidth,
 									Utility.ModuleHeight);
 
 								Utility.MakeBar(g, r, Utility.Reduction);
@@ -379,13 +379,13 @@ namespace Dratara.Reference
 						{
 							var r = new RectangleF(Utility.MarginX + i * Utility.ModuleWidth,
 								Utility.MarginY + textHeight / 4f,
-								ret * Utility.ModuleWidth,
+								bars * Utility.ModuleWidth,
 								Utility.ModuleHeight);
 
 							Utility.MakeBar(g, r, Utility.Reduction);
 						}
 
-						i += ret - 1;
+						i += bars - 1;
 					}
 				}
 
@@ -413,14 +413,14 @@ namespace Dratara.Reference
 					}
 
 					Font textFont = new Font(Utility.HumanReadableFont,
-						EANFontSize);
+						fontSize);
 
 					// Twelve characters including the check digit. The first is moved left by 4.5
 					// font-scaled units to sit outside the bars, and the shift is undone
 					// afterwards.
 					for (i = 0; i < 12; i++) 
 					{
-						string letra = datar[i].ToString();
+						string letra = full[i].ToString();
 
 						if (i == 0)
 						{
@@ -523,7 +523,7 @@ namespace Dratara.Reference
 
 		private char[] _bitpattern_upca(string data)
 		{
-			int i, j, k, m, sum = 0;
+			int i, j, k, m, main_pointer = 0;
 			char[] pattern = new char[PATLEN_UPCA];
 
 			if (data.Length != 12) 
@@ -534,7 +534,7 @@ namespace Dratara.Reference
 			pattern[(0)] = '1';
 			pattern[(1)] = '0';
 			pattern[(2)] = '1';
-			sum = 3;
+			main_pointer = 3;
 
 			for (i = 0; i < 12; i++) 
 			{
@@ -549,29 +549,29 @@ namespace Dratara.Reference
 						{
 							// Digits left of the centre put bars on the odd width elements; digits
 							// on the right are inverted, so the two halves differ.
-							pattern[sum] = i < 6 ? '1' : '0';
+							pattern[main_pointer] = i < 6 ? '1' : '0';
 						}
 						else 
 						{
-							pattern[sum] = i < 6 ? '0' : '1';
+							pattern[main_pointer] = i < 6 ? '0' : '1';
 						}
-						sum++;
+						main_pointer++;
 					}
 				}
 				// The 5-module centre guard goes in after the sixth digit.
 				if (i == 5) 
 				{
-					pattern[sum + 0] = '0';
-					pattern[sum + 1] = '1';
-					pattern[sum + 2] = '0';
-					pattern[sum + 3] = '1';
-					pattern[sum + 4] = '0';
-					sum += 5;
+					pattern[main_pointer + 0] = '0';
+					pattern[main_pointer + 1] = '1';
+					pattern[main_pointer + 2] = '0';
+					pattern[main_pointer + 3] = '1';
+					pattern[main_pointer + 4] = '0';
+					main_pointer += 5;
 				}
 			}
-			pattern[sum + 0] = '1';
-			pattern[sum + 1] = '0';
-			pattern[sum + 2] = '1';
+			pattern[main_pointer + 0] = '1';
+			pattern[main_pointer + 1] = '0';
+			pattern[main_pointer + 2] = '1';
 
 			return (pattern);
 		}
@@ -586,7 +586,7 @@ namespace Dratara.Reference
 
 		private char[] _bitpattern_upce(string data)
 		{
-			int i, j, m, n, sum = 0;
+			int i, j, m, n, main_pointer = 0;
 			char[] pattern = new char[PATLEN_UPCE];
 
 			if (data.Length != 8) 
@@ -606,7 +606,7 @@ namespace Dratara.Reference
 			pattern[(0)] = '1';
 			pattern[(1)] = '0';
 			pattern[(2)] = '1';
-			sum = 3;
+			main_pointer = 3;
 
 			int checkdigit = data[7] - 48;
 
@@ -631,24 +631,24 @@ namespace Dratara.Reference
 					{
 						if ((j & 1) == 1) 
 						{
-							pattern[sum] = '1';
+							pattern[main_pointer] = '1';
 						}
 						else 
 						{
-							pattern[sum] = '0';
+							pattern[main_pointer] = '0';
 						}
-						sum++;
+						main_pointer++;
 					}
 				}
 			}
 
 			// The UPC-E end guard is 6 modules with no centre guard, which gives 3 + 42 + 6 = 51.
-			pattern[(sum + 0)] = '0';
-			pattern[(sum + 1)] = '1';
-			pattern[(sum + 2)] = '0';
-			pattern[(sum + 3)] = '1';
-			pattern[(sum + 4)] = '0';
-			pattern[(sum + 5)] = '1';
+			pattern[(main_pointer + 0)] = '0';
+			pattern[(main_pointer + 1)] = '1';
+			pattern[(main_pointer + 2)] = '0';
+			pattern[(main_pointer + 3)] = '1';
+			pattern[(main_pointer + 4)] = '0';
+			pattern[(main_pointer + 5)] = '1';
 			return (pattern);
 		}
 
