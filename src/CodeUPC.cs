@@ -523,7 +523,7 @@ namespace Dratara.Reference
 
 		private char[] _bitpattern_upca(string data)
 		{
-			int i, j, k, m, main_pointer = 0;
+			int i, j, k, m, pos = 0;
 			char[] pattern = new char[PATLEN_UPCA];
 
 			if (data.Length != 12) 
@@ -534,7 +534,7 @@ namespace Dratara.Reference
 			pattern[(0)] = '1';
 			pattern[(1)] = '0';
 			pattern[(2)] = '1';
-			main_pointer = 3;
+			pos = 3;
 
 			for (i = 0; i < 12; i++) 
 			{
@@ -549,29 +549,29 @@ namespace Dratara.Reference
 						{
 							// Digits left of the centre put bars on the odd width elements; digits
 							// on the right are inverted, so the two halves differ.
-							pattern[main_pointer] = i < 6 ? '1' : '0';
+							pattern[pos] = i < 6 ? '1' : '0';
 						}
 						else 
 						{
-							pattern[main_pointer] = i < 6 ? '0' : '1';
+							pattern[pos] = i < 6 ? '0' : '1';
 						}
-						main_pointer++;
+						pos++;
 					}
 				}
 				// The 5-module centre guard goes in after the sixth digit.
 				if (i == 5) 
 				{
-					pattern[main_pointer + 0] = '0';
-					pattern[main_pointer + 1] = '1';
-					pattern[main_pointer + 2] = '0';
-					pattern[main_pointer + 3] = '1';
-					pattern[main_pointer + 4] = '0';
-					main_pointer += 5;
+					pattern[pos + 0] = '0';
+					pattern[pos + 1] = '1';
+					pattern[pos + 2] = '0';
+					pattern[pos + 3] = '1';
+					pattern[pos + 4] = '0';
+					pos += 5;
 				}
 			}
-			pattern[main_pointer + 0] = '1';
-			pattern[main_pointer + 1] = '0';
-			pattern[main_pointer + 2] = '1';
+			pattern[pos + 0] = '1';
+			pattern[pos + 1] = '0';
+			pattern[pos + 2] = '1';
 
 			return (pattern);
 		}
@@ -586,7 +586,7 @@ namespace Dratara.Reference
 
 		private char[] _bitpattern_upce(string data)
 		{
-			int i, j, m, n, main_pointer = 0;
+			int i, j, m, n, pos = 0;
 			char[] pattern = new char[PATLEN_UPCE];
 
 			if (data.Length != 8) 
@@ -606,7 +606,7 @@ namespace Dratara.Reference
 			pattern[(0)] = '1';
 			pattern[(1)] = '0';
 			pattern[(2)] = '1';
-			main_pointer = 3;
+			pos = 3;
 
 			int checkdigit = data[7] - 48;
 
@@ -631,24 +631,24 @@ namespace Dratara.Reference
 					{
 						if ((j & 1) == 1) 
 						{
-							pattern[main_pointer] = '1';
+							pattern[pos] = '1';
 						}
 						else 
 						{
-							pattern[main_pointer] = '0';
+							pattern[pos] = '0';
 						}
-						main_pointer++;
+						pos++;
 					}
 				}
 			}
 
 			// The UPC-E end guard is 6 modules with no centre guard, which gives 3 + 42 + 6 = 51.
-			pattern[(main_pointer + 0)] = '0';
-			pattern[(main_pointer + 1)] = '1';
-			pattern[(main_pointer + 2)] = '0';
-			pattern[(main_pointer + 3)] = '1';
-			pattern[(main_pointer + 4)] = '0';
-			pattern[(main_pointer + 5)] = '1';
+			pattern[(pos + 0)] = '0';
+			pattern[(pos + 1)] = '1';
+			pattern[(pos + 2)] = '0';
+			pattern[(pos + 3)] = '1';
+			pattern[(pos + 4)] = '0';
+			pattern[(pos + 5)] = '1';
 			return (pattern);
 		}
 
